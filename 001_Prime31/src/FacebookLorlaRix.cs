@@ -15,6 +15,8 @@ public class FacebookLorlaRix
 	public static System.Action onFacebookNameSet	= null;
 	// Событие успешного получения идентификатора аккаунта Facebook пользователя.
 	public static System.Action onFacebookIDSet		= null;
+	// Событие окончания запроса данных пользователя (успешного или с ошибкой).
+	public static System.Action onFacebookUserInfoDone	= null;
 
 	/// <summary>
 	/// Разрешен ли модуль входа в Facebook на данном устройстве.
@@ -81,6 +83,8 @@ public class FacebookLorlaRix
 				}
 			}
 		}
+		if( onFacebookUserInfoDone != null )
+			onFacebookUserInfoDone();
 	}
 	
 

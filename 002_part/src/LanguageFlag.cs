@@ -32,6 +32,6 @@ public class LanguageFlag : MonoBehaviour
 	private void onChageFlag(AbstractGoTween tween)
 	{
 		// The texture swaps when the flag is full height again; new_flag must index Flags.
-		this.flag.texture = Flags[new_flag];
+		this.flag.texture = Flags[new_flag].texture;
 	}
 }

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class BrushSelectorPage : MonoBehaviour
+{
+	public MenuSelector CategorySelector;
+	public MenuSelector BrushSelector;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class IconGlueMaster : MonoBehaviour
+{
+	public bool UpdateMe;
+}
