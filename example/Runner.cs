@@ -148,14 +148,14 @@ namespace Example
 			Engine.Output("[press] no " + id + " button on screen");
 		}
 
-		/// <summary>A path of object names from a root, "name#N" for the N-th child of that name.</summary>
+		/// <summary>A path of object names from a root, "name[N]" for the N-th child of that name.</summary>
 		public static GameObject Find(string path)
 		{
 			IEnumerable<GameObject> level = Engine.SceneObjects.Where(g => g.transform.parent == null);
 			GameObject found = null;
 			foreach (string part in path.Split('/'))
 			{
-				string[] nameIndex = part.Split('#');
+				string[] nameIndex = part.TrimEnd(']').Split('[');
 				int index = nameIndex.Length > 1 ? int.Parse(nameIndex[1]) : 0;
 				found = level.Where(g => g.name == nameIndex[0]).Skip(index).FirstOrDefault();
 				if (found == null) return null;
