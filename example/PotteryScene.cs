@@ -121,7 +121,7 @@ namespace Example
 			Btn(painting.transform, Buttons.OrnametSelector, -5, -1);
 			FlyOut(painting.transform, Buttons.Ready, 5.2f, -4);
 
-			MenuPage selectorPage = menu.ItemsSelector = Page("ItemsSelector", MenuState.ItemsSelector, 3);
+			MenuPage selectorPage = menu.ItemsSelector = Page("ItemsSelector", MenuState.ItemsSelector, 3, true);
 			BrushSelectorPage brushes = selectorPage.gameObject.Add<BrushSelectorPage>();
 			brushes.CategorySelector = Selector(selectorPage.transform, "CategorySelector", -2.6f, SelectorButtonMode.SelectMaterialCategory, "{0}");
 			brushes.BrushSelector = Selector(selectorPage.transform, "BrushSelector", -4.2f, SelectorButtonMode.SelectPen, "");
