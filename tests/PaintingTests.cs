@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Xml.Serialization;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -92,10 +90,7 @@ public class PaintingTests
 	[Fact]
 	public void APatternNearTheBottomOfATallPotIsClampedToTheLastStripeRow()
 	{
-		DzbanekSave tall = new DzbanekSave { height = 1.0f };
-		StringWriter xml = new StringWriter();
-		new XmlSerializer(typeof(DzbanekSave)).Serialize(xml, tall);
-		using Play p = Painting(Owned.Concat(new (string, object)[] { ("GameVersion", 1), ("QuitWasOK", 1), ("TempDzban", xml.ToString()) }).ToArray(), "BrushesSelector");
+		using Play p = Painting(Owned.Concat(new (string, object)[] { ("GameVersion", 1), ("QuitWasOK", 1), ("TempDzban", Play.Xml(new DzbanekSave { height = 1.0f })) }).ToArray(), "BrushesSelector");
 		p.Do("tapobject ItemsSelector/BrushSelector/Items/Item(Clone)[0]; drag 530 135 540 125 0.5");
 		PasekWzorkow[] rows = Picker.instance.getSave().save_wzorkow;
 		Assert.Equal(10, rows[31].material_id);

@@ -43,6 +43,14 @@ public sealed class Play : IDisposable
 		return this;
 	}
 
+	/// <summary>A pot as SaveGame keeps it, to start a run with.</summary>
+	public static string Xml(DzbanekSave pot)
+	{
+		StringWriter xml = new StringWriter();
+		new System.Xml.Serialization.XmlSerializer(typeof(DzbanekSave)).Serialize(xml, pot);
+		return xml.ToString();
+	}
+
 	public string Show() { return Runner.Show(); }
 	public string Line(string head) { return Show().Split('\n').FirstOrDefault(l => l.StartsWith(head + " ")) ?? ""; }
 	public string[] Buttons() { return Line("buttons").Split(' ').Skip(1).ToArray(); }
