@@ -32,6 +32,9 @@ public sealed class Play : IDisposable
 	public void Start(params string[] options)
 	{
 		Engine.Output = line => Log.AppendLine(line);
+		GameCenterObject.achievements.Clear();
+		GameCenterObject.highscores.Clear();
+		Billing.Reset();
 		Runner = new Runner(new Settings(new[] { "--data", Data }.Concat(options).ToArray()));
 		Do("wait 1.5");
 	}
