@@ -8,7 +8,7 @@ public class TextSettings : MonoBehaviour
 	public string textID;
 	public Color mColor = Color.white;
 
-	void Start()
+	void Awake()
 	{
 		UpdateLanguage();
 	}

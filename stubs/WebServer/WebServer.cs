@@ -49,6 +49,7 @@ public class WebServer
 	public void SetRefund(string uid, int amount) { lock (refunds) refunds[uid] = amount; }
 
 	public int Counter(string key) { lock (counters) return counters.TryGetValue(key, out int n) ? n : 0; }
+	public void SetCounter(string key, int value) { lock (counters) counters[key] = value; }
 
 	void Serve()
 	{
