@@ -213,6 +213,7 @@ namespace Example
 			newsScript.LnkAdress_Android = "http://news.example/link.txt";
 			newsScript.ExclamationSign = Quad("ExclamationSign", mainScript.NewsButton.transform, 1.4f, 0.3f, 0.4f, 0.4f);
 			newsScript.ExclamationSign.GetComponent<Collider>().enabled = false;
+			newsScript.ExclamationSign.GetComponent<Renderer>().enabled = false;
 			Btn(news.transform, Buttons.MainMenu, -5, 4);
 
 			MenuPage portal = menu.PortalWelcomePage = Page("PortalWelcomePage", MenuState.PortalWelcome, 14);

@@ -215,13 +215,15 @@ public class News : MonoBehaviour
 	
 	void updateTextureAndLink ()
 	{
-		// Each of the three downloads calls this when it finishes, and each call hides the sign.
+		// Each of the three downloads calls this when it finishes, and each call hides the sign
+		// until all three have succeeded with a version newer than the one seen.
 		ExclamationSign.GetComponent<Renderer>().enabled = false;
 		
 		// The texture swaps in only after all three succeed, whatever order they finish in.
 		if (texture != null && linkAddress != null && version > -1)
 		{
 			GetComponent<Renderer>().sharedMaterial.SetTexture("_MainTex", texture);
+			ExclamationSign.GetComponent<Renderer>().enabled = version > PlayerPrefs.GetInt("NewsVersion", 0);
 		}
 	}
 	
