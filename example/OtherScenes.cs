@@ -85,9 +85,9 @@ namespace Example
 			PrintShop shop = Obj("PrintShop").Add<PrintShop>();
 			shop.mf = filter;
 			shop.mtl = (TextAsset)Resources.Load("_print/design");
-			shop.PrintLogoSTexture = Blank("PrintLogoS");
-			shop.PrintLogoMTexture = Blank("PrintLogoM");
-			shop.PrintLogoLTexture = Blank("PrintLogoL");
+			shop.PrintLogoSTexture = Blank("PrintLogoS", 4, 4);
+			shop.PrintLogoMTexture = Blank("PrintLogoM", 8, 8);
+			shop.PrintLogoLTexture = Blank("PrintLogoL", 16, 16);
 			shop.PrintLogoJajo = Blank("PrintLogoJajo");
 			shop.Dzbanek = frozen;
 			shop.KolorX = new RenderTexture(8, 64, 0) { name = "KolorX" };

@@ -185,7 +185,7 @@ namespace Example
 			foreach (TextMesh t in Engine.FindComponents(typeof(TextMesh)).Cast<TextMesh>())
 			{
 				Renderer r = t.GetComponent<Renderer>();
-				if (t.text.Length > 0 && (r == null || r.enabled) && OnScreen(Gui.WorldToScreenPoint(t.transform.position)))
+				if (t.text.Length > 0 && (r == null || r.enabled) && (OnScreen(Gui.WorldToScreenPoint(t.transform.position)) || Camera.main != null && OnScreen(Camera.main.WorldToScreenPoint(t.transform.position))))
 					texts.Add("\"" + t.text.Replace("\n", "\\n") + "\"");
 			}
 			lines.Add("texts " + string.Join(" ", texts));

@@ -281,7 +281,6 @@ namespace UnityEngine
 				if (!more) { c.stack.Pop(); continue; }
 				object y = top.Current;
 				if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
-				if (y is WWW www) www.Wait();
 				c.waitingFor = y is Coroutine ? y : null;
 				c.atEndOfFrame = y is WaitForEndOfFrame;
 				c.resumeFrame = c.atEndOfFrame ? frameCount : frameCount + 1;

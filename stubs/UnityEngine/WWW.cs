@@ -1,6 +1,6 @@
 // Stand-in for Unity's WWW and WWWForm: real HTTP through HttpClient. The setting "server" maps
 // every http://HOST/path the game names to the web-server stand-in as http://127.0.0.1:PORT/HOST/path,
-// so nothing leaves this machine. A request is finished by the time the game looks at it.
+// so nothing leaves this machine. A request is done on the frame after it was made, at the earliest.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -69,6 +69,7 @@ namespace UnityEngine
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
 
 		readonly Task<(byte[] body, string error)> request;
+		readonly int frame = Engine.frameCount;
 		Texture2D loadedTexture;
 
 		public WWW(string url) : this(url, null, null) { }
@@ -113,10 +114,8 @@ namespace UnityEngine
 			catch (Exception e) { return (new byte[0], e.Message); }
 		}
 
-		internal void Wait() { request.Wait(); }
-
 		public string url { get; private set; }
-		public bool isDone { get { Wait(); return true; } }
+		public bool isDone { get { return Engine.frameCount > frame && request.Wait(TimeSpan.FromSeconds(30)); } }
 		public float uploadProgress { get { return isDone ? 1 : 0; } }
 		public string error { get { return request.Result.error; } }
 		public byte[] bytes { get { return request.Result.body; } }

@@ -19,13 +19,14 @@ using StbImageWriteSharp;
 public class WebServer
 {
 	readonly HttpListener listener = new HttpListener();
-	readonly Dictionary<string, int> designs = new Dictionary<string, int>();
+	public readonly Dictionary<string, int> designs = new Dictionary<string, int>();
 	readonly Dictionary<string, int> refunds = new Dictionary<string, int>();
 	readonly Dictionary<string, int> counters = new Dictionary<string, int>();
 	public readonly List<string> communityUploads = new List<string>();
 	public int newsVersion = 1;
 	public string newsLink = "http://www.studio-site.example/news";
 	public bool newsPictureFails;
+	public bool refuseUploads;
 	public string BaseAddress { get; private set; }
 
 	static string QuestFolder { get { return Path.Combine(AppContext.BaseDirectory, "WebServer", "quests"); } }
@@ -81,7 +82,7 @@ public class WebServer
 
 		if (path == "www.sculpteo.com/en/upload_design/a/3D/" || path == "www.claystudio.example/PotteryShop/upload_sculpteo.php")
 		{
-			if (!HasFile()) return Json(200, new Dictionary<string, object> { { "errors", new[] { "no design file in the upload" } } });
+			if (!HasFile() || refuseUploads) return Json(200, new Dictionary<string, object> { { "errors", new[] { "no design file in the upload" } } });
 			string uuid = Guid.NewGuid().ToString("N");
 			designs[uuid] = form.Where(f => f.Key.StartsWith("file:")).Sum(f => f.Value.Length);
 			return Json(200, new Dictionary<string, object> { { "uuid", uuid } });

@@ -1,0 +1,97 @@
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using Example;
+using UnityEngine;
+using Xunit;
+
+public class PrintShopTests
+{
+	static Play AtThePrintShop()
+	{
+		Play p = new Play(("DzbanyIDs", "0"), ("LastEditedSaveID", 0), ("Dzban0", Play.Xml(new DzbanekSave { height = 0.6f })));
+		p.Do("press YourCollection; wait 1.5; press PrintShop; wait 2");
+		return p;
+	}
+
+	static PrintShop Shop() { return Object.FindObjectsOfType(typeof(PrintShop)).Cast<PrintShop>().Single(); }
+
+	[Fact]
+	public void APotIsSizedMailedUploadedPricedAndCheckedOut()
+	{
+		using Play p = AtThePrintShop();
+		Assert.Equal("scene PrintShop", p.Show().Split('\n')[0]);
+		Assert.Contains("\"6 cm / 3 \"\"", p.Line("texts"));
+		p.Do("press PrintSizeL; wait 1");
+		Assert.Contains("\"10 cm / 4 \"\"", p.Line("texts"));
+		Assert.Equal("PrintLogoL", Shop().Dzbanek.GetComponent<Renderer>().materials[1].GetTexture("_MainTex").name);
+
+		p.Do("press PrintEmail");
+		Assert.Contains("email: Let's Create Pottery attachment " + Path.Combine(Application.temporaryCachePath, "pottery.zip"), p.Log.ToString());
+
+		TextMesh uploading = PrintShopMenu.instance.UploadingText;
+		string seen = "";
+		p.Do("press PrintUploadModel");
+		for (int i = 0; i != 40; i++) { p.Do("frames 1"); if (uploading.gameObject.activeInHierarchy) seen += uploading.text + ";"; }
+		Assert.Contains("UPLOADING...", seen);
+		Assert.Matches("^[0-9.]+ EUR$", PrintShopMenu.instance.CenaText.text);
+		Assert.False(PrintShopMenu.instance.Popup.gameObject.activeSelf);
+
+		p.Do("press PrintUploadTexture; wait 1.5; press PrintUploadWeb; wait 1.5");
+		Assert.Matches("^http://www.sculpteo.com/en/embed/redirect/[0-9a-f]{32}\\?affiliate=pottery&click=cart&scale=1.5$", Application.OpenedURLs[0]);
+		Assert.Matches("^http://www.sculpteo.com/gallery/design/ext/[0-9a-f]{32}$", Application.OpenedURLs[1]);
+
+		Quaternion before = Camera.main.transform.parent.rotation;
+		p.Do("drag 300 400 600 400 0.5");
+		Assert.NotEqual(before.y, Camera.main.transform.parent.rotation.y);
+		p.Do("press Back; wait 2");
+		Assert.Equal("Collection", p.Menu());
+	}
+
+	[Fact]
+	public void TheZipHoldsTheModelScaledForTheSizeWithItsMaterialTextureAndLogo()
+	{
+		using Play p = AtThePrintShop();
+		float x0 = Shop().mf.mesh.vertices[0].x;
+		foreach ((string size, float scale, int logo) in new[] { ("S", 0.5f, 4), ("M", 1f, 8), ("L", 1.5f, 16) })
+		{
+			p.Do("press PrintSize" + size + "; press PrintEmail");
+			using ZipArchive zip = ZipFile.OpenRead(Path.Combine(Application.temporaryCachePath, "pottery.zip"));
+			Assert.Equal(new[] { "design.obj", "design.mtl", "design.jpg", "design_logo.jpg" }, zip.Entries.Select(e => e.FullName));
+			string firstVertex = new StreamReader(zip.GetEntry("design.obj").Open()).ReadToEnd().Split('\n')[1];
+			Assert.Equal(x0 * 1.83f * scale, float.Parse(firstVertex.Split(' ')[1], CultureInfo.InvariantCulture), 4);
+			Assert.StartsWith("newmtl design", new StreamReader(zip.GetEntry("design.mtl").Open()).ReadToEnd());
+			MemoryStream jpg = new MemoryStream();
+			zip.GetEntry("design_logo.jpg").Open().CopyTo(jpg);
+			Texture2D decoded = new Texture2D(1, 1);
+			Assert.True(decoded.LoadImage(jpg.ToArray()));
+			Assert.Equal(logo, decoded.width);
+		}
+	}
+
+	[Fact]
+	public void ARefusedUploadAlertsAndReturnsToTheGameAndAnUnknownDesignGetsNoPrice()
+	{
+		using (Play p = AtThePrintShop())
+		{
+			p.Do("press PrintUploadModel; wait 2");
+			string price = PrintShopMenu.instance.CenaText.text;
+			Runner.Server.designs.Clear();
+			Shop().GetPrice(1.0f);
+			p.Do("wait 0.5");
+			Assert.Equal(price, PrintShopMenu.instance.CenaText.text);
+			Assert.False(Shop().price_loader);
+		}
+		Runner.Server.refuseUploads = true;
+		try
+		{
+			using Play p = AtThePrintShop();
+			p.Do("press PrintUploadTexture; wait 2.5");
+			Assert.Contains("alert: Uploading: Something went wrong!", p.Log.ToString());
+			Assert.Empty(Application.OpenedURLs);
+			Assert.Equal("Collection", p.Menu());
+		}
+		finally { Runner.Server.refuseUploads = false; }
+	}
+}
