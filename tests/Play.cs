@@ -35,6 +35,7 @@ public sealed class Play : IDisposable
 		GameCenterObject.achievements.Clear();
 		GameCenterObject.highscores.Clear();
 		Billing.Reset();
+		Prime31.FacebookAndroid.logout();
 		Runner = new Runner(new Settings(new[] { "--data", Data }.Concat(options).ToArray()));
 		Do("wait 1.5");
 	}
