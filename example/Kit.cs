@@ -64,6 +64,19 @@ namespace Example
 			return clip;
 		}
 
+		/// <summary>The scene's menu with its fade clips ("Fade In" ends in onWylotEnd, "Fade Out" in onWlotEnd) and the fade quad before the GUI camera.</summary>
+		public static T Menu<T>(string clipPrefix, Camera gui, out Material[] fadeMaterials) where T : MonoBehaviour, new()
+		{
+			GameObject g = Obj(typeof(T).Name);
+			Animation fades = g.Add<Animation>();
+			fades.clips[clipPrefix + "Fade In"] = Clip("Fade", 0, 1, "onWylotEnd");
+			fades.clips[clipPrefix + "Fade Out"] = Clip("Fade", 1, 0, "onWlotEnd");
+			GameObject fade = Quad("Fade", gui.transform, 0, 0, 14, 10, 1);
+			fade.GetComponent<Collider>().enabled = false;
+			fadeMaterials = new[] { fade.GetComponent<Renderer>().sharedMaterial };
+			return g.Add<T>();
+		}
+
 		public static Camera GuiCamera(float x)
 		{
 			GameObject handler = Obj("GUICameraHandler", null, x, GuiY, -10);

@@ -25,14 +25,8 @@ namespace Example
 			Sounds sounds = Obj("Sounds").Add<Sounds>();
 			sounds.PhotoShot = Obj("PhotoShot", sounds.transform).Add<AudioSource>();
 
-			GameObject menuObject = Obj("GalleryMenu");
-			GalleryMenu menu = menuObject.Add<GalleryMenu>();
-			Animation fades = menuObject.Add<Animation>();
-			fades.clips["Gallery Fade In"] = Clip("Fade", 0, 1, "onWylotEnd");
-			fades.clips["Gallery Fade Out"] = Clip("Fade", 1, 0, "onWlotEnd");
-			GameObject fade = Quad("Fade", gui.transform, 0, 0, 14, 10, 1);
-			fade.GetComponent<Collider>().enabled = false;
-			menu.FadeMaterials = new[] { fade.GetComponent<Renderer>().sharedMaterial };
+			GalleryMenu menu = Menu<GalleryMenu>("Gallery ", gui, out Material[] fades);
+			menu.FadeMaterials = fades;
 			menu.GUICameraHandler = gui.transform.parent.gameObject;
 			menu.GUICamera = gui;
 			menu.MainCamera = main;

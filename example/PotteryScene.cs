@@ -22,9 +22,6 @@ namespace Example
 			cameraControl.PozycjaWlot = new Vector3(0, 2.5f, -9);
 			cameraControl.PozycjaWylot = new Vector3(0, 2.5f, -14);
 
-			GameObject fade = Quad("Fade", gui.transform, 0, 0, 14, 10, 1);
-			fade.GetComponent<Collider>().enabled = false;
-
 			Inventory inventory = BuildInventory();
 			Picker picker = BuildPot(inventory);
 			WheelControl globus = Obj("Globus", null, 0, -1, 4).Add<WheelControl>();
@@ -53,12 +50,8 @@ namespace Example
 			sounds.Sold = Obj("Sold", sounds.transform).Add<AudioSource>();
 			sounds.FireingStart = Obj("FireingStart", sounds.transform).Add<AudioSource>();
 
-			GameObject menuObject = Obj("GameMenu");
-			GameMenu menu = menuObject.Add<GameMenu>();
-			Animation fades = menuObject.Add<Animation>();
-			fades.clips["Fade In"] = Clip("Fade", 0, 1, "onWylotEnd");
-			fades.clips["Fade Out"] = Clip("Fade", 1, 0, "onWlotEnd");
-			menu.FadeMaterials = new[] { fade.GetComponent<Renderer>().sharedMaterial };
+			GameMenu menu = Menu<GameMenu>("", gui, out Material[] fades);
+			menu.FadeMaterials = fades;
 			menu.GUICameraHandler = handler.gameObject;
 			menu.GUICamera = gui;
 			menu.MainCamera = main;

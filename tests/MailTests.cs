@@ -48,6 +48,28 @@ public class MailTests
 	}
 
 	[Fact]
+	public void TheOrderFrameFollowsADragAndGrowsWithAPinch()
+	{
+		using Play p = new Play(("MaxMail", 1), ("ReadedMail", 1), ("FirstEmail", 1));
+		p.Do("press Create; wait 1.5");
+		Transform frame = OrderPreview.instance.PhotoFrame.transform;
+		Vector3 at = Commons.instance.GUICamera.WorldToScreenPoint(OrderPreview.instance.Slider.transform.position);
+		float x = frame.localPosition.x;
+		p.Runner.Drag(at, at + new Vector3(200, 0, 0), 0.5f);
+		Assert.InRange(frame.localPosition.x - x, 2.4f, 2.7f);
+
+		at += new Vector3(200, 0, 0);
+		for (int i = 0; i != 10; i++)
+		{
+			Input.SetPointer(at, i == 0, true, false);
+			Input.SetTouches(new Touch { position = at - new Vector3(40 + 10 * i, 0, 0) }, new Touch { position = at + new Vector3(40 + 10 * i, 0, 0) });
+			p.Runner.Frame();
+		}
+		p.Do("wait 1");
+		Assert.True(frame.localScale.x > 1.3f);
+	}
+
+	[Fact]
 	public void AGoodOrderScoresOverOneHundredFortyAndAPoorOneOrAnotherOrnamentDoesNot()
 	{
 		using (Play good = OrderWithPot(0.25f))

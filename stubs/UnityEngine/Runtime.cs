@@ -58,6 +58,9 @@ namespace UnityEngine
 			touches = isDown || isHeld || isUp ? new[] { new Touch { position = position, phase = phase } } : new Touch[0];
 		}
 
+		/// <summary>Several fingers for the next frame (after SetPointer for the mouse).</summary>
+		public static void SetTouches(params Touch[] fingers) { touches = fingers; }
+
 		public static void SetKeyUp(KeyCode key) { keysUp.Add(key); }
 
 		public static void Clear()
