@@ -20,7 +20,6 @@ namespace UnityEngine
 		public bool orthographic;
 		public float orthographicSize = 5;
 		public float fieldOfView = 60;
-		public float nearClipPlane = 0.3f;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 1);
 		public RenderTexture targetTexture { get; set; }
 
