@@ -57,15 +57,7 @@ public class PrintShopMenu : MonoBehaviour
 		SkinnedMesh.instance.Init();
 		SkinnedMesh.instance.Freeze();
 
-		for (int i = 0; i != save.save_farby.Length; i++)
-		{
-			for (int x = 0; x != Kolory.width; x++)
-			{
-				Kolory.SetPixel(x, i * 2, save.save_farby[i]);
-				Kolory.SetPixel(x, i * 2 + 1, save.save_farby[i]);
-			}
-		}
-		Kolory.Apply();
+		SaveGame.WpiszFarby(Kolory, save.save_farby);
 		Graphics.Blit(Kolory, Sklep.KolorX);
 
 		Sklep.SetOrnamentID(save.ornament_id);

@@ -221,20 +221,27 @@ public class SaveGame : MonoBehaviour
 	#endregion
 
 	/// <summary>
+	/// Farby zapisu w teksturze kolorów: farby[i] w wierszach 2i i 2i+1.
+	/// </summary>
+	public static void WpiszFarby(Texture2D kolory, Color[] farby)
+	{
+		for (int i = 0; i != farby.Length; i++)
+		{
+			for (int x = 0; x != kolory.width; x++)
+			{
+				kolory.SetPixel(x, i * 2, farby[i]);
+				kolory.SetPixel(x, i * 2 + 1, farby[i]);
+			}
+		}
+		kolory.Apply(false);
+	}
+
+	/// <summary>
 	/// Przywraca na dzbanek farby zapisu (save_farby[i] do wierszy 2i i 2i+1) i jego wzorki.
 	/// </summary>
 	public void loadHistory(DzbanekSave save)
 	{
-		Texture2D kolory = Picker.instance.TeksturaKolorow;
-		for (int i = 0; i != save.save_farby.Length; i++)
-		{
-			for (int x = 0; x != kolory.width; x++)
-			{
-				kolory.SetPixel(x, i * 2, save.save_farby[i]);
-				kolory.SetPixel(x, i * 2 + 1, save.save_farby[i]);
-			}
-		}
-		kolory.Apply(false);
+		WpiszFarby(Picker.instance.TeksturaKolorow, save.save_farby);
 
 		for (int j = 0; j != save.save_wzorkow.Length; j++)
 			Picker.instance.MakeSaveWzorek(j, save.save_wzorkow[j].material_id, save.save_wzorkow[j].pasek_y);
