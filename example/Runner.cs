@@ -124,19 +124,21 @@ namespace Example
 		}
 
 		static bool OnScreen(Vector3 p) { return p.x >= 0 && p.y >= 0 && p.x <= Screen.width && p.y <= Screen.height && p.z > 0; }
+		static bool Visible(Button b) { return OnScreen(ScreenPoint(b.GetComponent<Collider>())); }
+		static bool Visible(WlatujacyButton b) { return b.GetComponent<Renderer>().isVisible && OnScreen(ScreenPoint(b.colliders[0].GetComponent<Collider>())); }
 
 		/// <summary>Taps the active, visible button with that id; a fly-out button is first flown out.</summary>
 		public void Press(Buttons id)
 		{
 			foreach (Button b in Engine.FindComponents(typeof(Button)).Cast<Button>())
-				if (b.ButtonId == id && OnScreen(ScreenPoint(b.GetComponent<Collider>())))
+				if (b.ButtonId == id && Visible(b))
 				{
 					Tap(ScreenPoint(b.GetComponent<Collider>()));
 					return;
 				}
 			foreach (WlatujacyButton b in Engine.FindComponents(typeof(WlatujacyButton)).Cast<WlatujacyButton>())
 			{
-				if (b.ButtonId != id || !b.GetComponent<Renderer>().isVisible || !OnScreen(ScreenPoint(b.colliders[0].GetComponent<Collider>()))) continue;
+				if (b.ButtonId != id || !Visible(b)) continue;
 				if (!OnScreen(ScreenPoint(b.colliders[2].GetComponent<Collider>())))
 				{
 					Tap(ScreenPoint(b.colliders[0].GetComponent<Collider>()));
@@ -192,9 +194,9 @@ namespace Example
 
 			List<string> buttons = new List<string>();
 			foreach (Button b in Engine.FindComponents(typeof(Button)).Cast<Button>())
-				if (OnScreen(ScreenPoint(b.GetComponent<Collider>()))) buttons.Add(b.ButtonId.ToString());
+				if (Visible(b)) buttons.Add(b.ButtonId.ToString());
 			foreach (WlatujacyButton b in Engine.FindComponents(typeof(WlatujacyButton)).Cast<WlatujacyButton>())
-				if (b.GetComponent<Renderer>().isVisible && OnScreen(ScreenPoint(b.colliders[0].GetComponent<Collider>()))) buttons.Add(b.ButtonId.ToString());
+				if (Visible(b)) buttons.Add(b.ButtonId.ToString());
 			lines.Add("buttons " + string.Join(" ", buttons));
 
 			if (OrderPreview.instance && OrderPreview.instance.activated)
