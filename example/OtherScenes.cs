@@ -108,6 +108,7 @@ namespace Example
 			menu.Popup = popup;
 			menu.PunktyKontrolne = points;
 			menu.Kolory = Blank("Kolory", 8, 64);
+			menu.Ornamenty = PotteryScene.Ornaments(Obj("Ornamenty"));
 
 			Transform page = Obj("PrintShopPage", null, 0, GuiY).transform;
 			Btn(page, Buttons.Back, -5, 4);

@@ -74,7 +74,7 @@ namespace Example
 			mainScript.ShopButton = Btn(mp, Buttons.Shop, 0, -1).gameObject;
 			mainScript.AboutButton = Btn(mp, Buttons.About, 0, -2).gameObject;
 			mainScript.PageButton = Btn(mp, Buttons.PottryPage, -4.5f, -3.5f).gameObject;
-			mainScript.NewsButton = Btn(mp, Buttons.News, 4.5f, -3.5f).gameObject;
+			mainScript.NewsButton = Btn(mainScript.PageButton.transform, Buttons.News, 9, 0).gameObject;
 			mainScript.PremiumContentButton = Btn(mp, Buttons.PremiumContent, -4.5f, 3.5f).gameObject;
 			mainScript.GameCenterButton = Btn(mp, Buttons.GameCenter, 4.5f, 3.5f).gameObject;
 			mainScript.GameCenterAchievementsButton = Btn(mp, Buttons.GameCenter_Achievements, 4.5f, 2.5f).gameObject;
@@ -410,8 +410,7 @@ namespace Example
 			Item(g, 10, ShopCategory.Wzorki, 100, false, "wzorek_zygzak").Height = 2;
 			Item(g, 11, ShopCategory.Wzorki, 150, false, "wzorek_fale").Height = 3;
 			Item(g, 200, ShopCategory.Dummy, 0, true, "wzorek_pusty");
-			Item(g, 1001, ShopCategory.Ornaments, 250, false, null).gameObject.Add<Materialy_Ornament>().Mesh = Lathe(9, 16, 0.3f);
-			Item(g, 1005, ShopCategory.Ornaments, 500, false, null).gameObject.Add<Materialy_Ornament>().Mesh = Lathe(9, 16, 0.6f);
+			Ornaments(g);
 
 			GameObject box = Obj("Mailbox", g.transform);
 			Mailbox mailbox = inventory.mailbox = box.Add<Mailbox>();
@@ -425,6 +424,16 @@ namespace Example
 			};
 			mailbox.Mails[4].UnlockQuests = true;
 			return inventory;
+		}
+
+		/// <summary>The ornament items with their meshes; the print shop scene holds them too.</summary>
+		public static Materialy_Ornament[] Ornaments(GameObject inventory)
+		{
+			Materialy_Ornament[] ornaments = { Item(inventory, 1001, ShopCategory.Ornaments, 250, false, "ornament_1001").gameObject.Add<Materialy_Ornament>(),
+				Item(inventory, 1005, ShopCategory.Ornaments, 500, false, "ornament_1005").gameObject.Add<Materialy_Ornament>() };
+			ornaments[0].Mesh = Lathe(9, 16, 0.3f);
+			ornaments[1].Mesh = Lathe(9, 16, 0.6f);
+			return ornaments;
 		}
 
 		static Materialy Item(GameObject inventory, int id, ShopCategory kind, int price, bool owned, string texture)

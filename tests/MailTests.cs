@@ -32,6 +32,8 @@ public class MailTests
 		Assert.StartsWith("texts \"Grandma Clay\" \"Welcome to the studio!\" \"\\nDear potter,\\n   the wheel is yours now.", p.Line("texts"));
 		p.Do("press MainMenu; wait 1; press EmailBox; wait 1; press MainMenu; wait 1; press Create; wait 1.5");
 		Assert.Equal(1, SaveGame.MaxMail);
+		Material frame = OrderPreview.instance.Photo.GetComponent<Renderer>().material;
+		Assert.Equal(new[] { "order1", "order1_a" }, new[] { frame.GetTexture("_MainTex")?.name, frame.GetTexture("_AlphaTex")?.name });
 		string stars = p.Line("order");
 		p.Do("drag 601 251 650 260 1");
 		Assert.NotEqual(stars, p.Line("order"));
@@ -45,6 +47,8 @@ public class MailTests
 		Assert.Equal(2, SaveGame.MaxMail);
 		p.Do("press EmailBox; wait 1");
 		Assert.Contains("\"Time to sell\"", p.Line("texts"));
+		p.Do("press PrevMail; wait 0.2");
+		Assert.EndsWith("\"Thank you, it is perfect! Here are your 150 coins.\"", p.Line("texts"));
 	}
 
 	[Fact]
@@ -116,7 +120,7 @@ public class MailTests
 		MainmenuPage.allowAskForReview = true;
 		p.Do("press EmailBox; wait 1; press MainMenu; wait 1");
 		Assert.Equal(4, SaveGame.MaxMail);
-		Assert.Contains("PottryPage", p.Buttons());
+		Assert.Subset(p.Buttons().ToHashSet(), new[] { "PottryPage", "News" }.ToHashSet());
 		Assert.Contains("askForReview: Do you like this game?", p.Log.ToString());
 		Assert.Equal(1, PlayerPrefs.GetInt("UnlockQuests"));
 

@@ -4,7 +4,7 @@ using Xunit;
 
 public class NewsTests
 {
-	static bool Sign() { return Runner.Find("MainMenuPage/News/ExclamationSign").GetComponent<Renderer>().enabled; }
+	static bool Sign() { return Runner.Find("MainMenuPage/PottryPage/News/ExclamationSign").GetComponent<Renderer>().enabled; }
 	static Texture Banner() { return Runner.Find("NewsPage/Banner").GetComponent<Renderer>().sharedMaterial.GetTexture("_MainTex"); }
 
 	static Play WithLink(string link, bool pictureFails = false)

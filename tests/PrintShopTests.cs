@@ -8,9 +8,9 @@ using Xunit;
 
 public class PrintShopTests
 {
-	static Play AtThePrintShop()
+	static Play AtThePrintShop(int ornament = -1)
 	{
-		Play p = new Play(("DzbanyIDs", "0"), ("LastEditedSaveID", 0), ("Dzban0", Play.Xml(new DzbanekSave { height = 0.6f })));
+		Play p = new Play(("DzbanyIDs", "0"), ("LastEditedSaveID", 0), ("Dzban0", Play.Xml(new DzbanekSave { height = 0.6f, ornament_id = ornament })));
 		p.Do("press YourCollection; wait 1.5; press PrintShop; wait 2");
 		return p;
 	}
@@ -52,15 +52,16 @@ public class PrintShopTests
 	[Fact]
 	public void TheZipHoldsTheModelScaledForTheSizeWithItsMaterialTextureAndLogo()
 	{
-		using Play p = AtThePrintShop();
+		using Play p = AtThePrintShop(1001);
 		float x0 = Shop().mf.mesh.vertices[0].x;
 		foreach ((string size, float scale, int logo) in new[] { ("S", 0.5f, 4), ("M", 1f, 8), ("L", 1.5f, 16) })
 		{
 			p.Do("press PrintSize" + size + "; press PrintEmail");
 			using ZipArchive zip = ZipFile.OpenRead(Path.Combine(Application.temporaryCachePath, "pottery.zip"));
 			Assert.Equal(new[] { "design.obj", "design.mtl", "design.jpg", "design_logo.jpg" }, zip.Entries.Select(e => e.FullName));
-			string firstVertex = new StreamReader(zip.GetEntry("design.obj").Open()).ReadToEnd().Split('\n')[1];
-			Assert.Equal(x0 * 1.83f * scale, float.Parse(firstVertex.Split(' ')[1], CultureInfo.InvariantCulture), 4);
+			float[] x = new StreamReader(zip.GetEntry("design.obj").Open()).ReadToEnd().Split('\n').Where(l => l.StartsWith("v ")).Select(l => float.Parse(l.Split(' ')[1], CultureInfo.InvariantCulture)).ToArray();
+			Assert.Equal(x0 * 1.83f * scale, x[0], 4);
+			Assert.Equal(1.3f * 1.83f * scale, x.Max(), 4); // ornament 1001 bulges to 1.3
 			Assert.StartsWith("newmtl design", new StreamReader(zip.GetEntry("design.mtl").Open()).ReadToEnd());
 			MemoryStream jpg = new MemoryStream();
 			zip.GetEntry("design_logo.jpg").Open().CopyTo(jpg);

@@ -65,6 +65,8 @@ public class EmailBoxPage : MonoBehaviour
 			if (SaveGame.isMailReplied == -1)
 				odpowiedz = mail.getOdpowiedzNegatywna();
 		}
+		else if (mail.isReply)
+			odpowiedz = mail.getOdpowiedz();
 		Odpowiedz.text = odpowiedz;
 
 		int linie = (Tresc.text + "\n" + odpowiedz).Split('\n').Length;

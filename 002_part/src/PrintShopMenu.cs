@@ -18,6 +18,7 @@ public class PrintShopMenu : MonoBehaviour
 	public PopupElement Popup;
 	public Transform[] PunktyKontrolne;
 	public Texture2D Kolory;
+	public Materialy_Ornament[] Ornamenty;
 
 	void Awake()
 	{
@@ -54,6 +55,10 @@ public class PrintShopMenu : MonoBehaviour
 			PunktyKontrolne[i].localScale = save.Skale[i];
 			PunktyKontrolne[i].localPosition = new Vector3(0, i * save.height * 0.9f, 0);
 		}
+		// ornament jak w Picker.SetMesh
+		foreach (Materialy_Ornament ornament in Ornamenty)
+			if (ornament.GetComponent<Materialy>().id == save.ornament_id)
+				SkinnedMesh.instance.Skora.sharedMesh = ornament.Mesh;
 		SkinnedMesh.instance.Init();
 		SkinnedMesh.instance.Freeze();
 
