@@ -41,6 +41,17 @@ public class GalleryTests
 		p.Do("press YourCollection; wait 1.5; press Gallery; wait 2");
 		Assert.Equal(0, PlayerPrefs.GetInt("Gallery Mode"));
 		Assert.Equal(0, PlayerPrefs.GetInt("Gallery Dzban ID", -1));
+		GalleryCameraControl orbit = Object.FindObjectsOfType(typeof(GalleryCameraControl)).Cast<GalleryCameraControl>().Single();
+		orbit.CamRotationDelta = Vector3.zero;
+		float spin = 0;
+		for (int i = 0; i != 30; i++)
+		{
+			Input.SetPointer(new Vector3(300 + 20 * i, 300, 0), i == 0, true, false);
+			if (i >= 5) Input.SetTouches(new Touch { position = new Vector3(200 - i, 300, 0) }, new Touch { position = new Vector3(600 + i, 300, 0) });
+			if (i == 7) spin = orbit.CamRotationDelta.y;
+			p.Runner.Frame();
+		}
+		Assert.True(orbit.CamRotationDelta.y < spin / 2); // a pinch after a drag lets the spin die down
 		GalleryMenu.instance.HandleButton(Buttons.SharePhoto);
 		p.Do("wait 0.5");
 		Assert.True(File.Exists(Path.Combine(p.Data, "Pottery 1.png")));

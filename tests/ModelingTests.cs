@@ -79,4 +79,15 @@ public class ModelingTests
 		p.Do("press Create; wait 1.5");
 		Assert.NotEqual(saved, p.Radii());
 	}
+
+	[Fact]
+	public void APotFromTheShapesPortalComesOntoTheWheel()
+	{
+		using Play p = AfterFirstMail();
+		Picker.instance.WebSave = "picnic";
+		Picker.instance.LoadWebDznan(0);
+		p.Do("wait 2");
+		Assert.Equal(new[] { 1.1f, 1.2f, 1.2f }, p.Radii().Take(3));
+		Assert.Equal(0.45f, p.Height(), 3);
+	}
 }

@@ -27,7 +27,13 @@ public class PremiumTests
 		Assert.Equal(1000, SaveGame.getKapucha());
 		Assert.True(IAPStore.singleton.isFacebookItemBought());
 		Assert.Equal(2, Page().items_names.Count);
-		Assert.Equal(new[] { "fb://profile/FACEBOOK_PAGE_ID", "http://www.fanpage.example/studio" }, Application.OpenedURLs);
+		Engine.Pause(true); // the page's app opened
+		Engine.Pause(false);
+		p.Do("wait 1.5");
+		Assert.Equal(new[] { "fb://profile/FACEBOOK_PAGE_ID" }, Application.OpenedURLs);
+		Page().Invoke("_OpenFacebookFanPage", 0);
+		p.Do("wait 1.5");
+		Assert.Equal(new[] { "fb://profile/FACEBOOK_PAGE_ID", "fb://profile/FACEBOOK_PAGE_ID", "http://www.fanpage.example/studio" }, Application.OpenedURLs);
 	}
 
 	[Fact]

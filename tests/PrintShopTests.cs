@@ -36,10 +36,23 @@ public class PrintShopTests
 		for (int i = 0; i != 40; i++) { p.Do("frames 1"); if (uploading.gameObject.activeInHierarchy) seen += uploading.text + ";"; }
 		Assert.Contains("UPLOADING...", seen);
 		Assert.Matches("^[0-9.]+ EUR$", PrintShopMenu.instance.CenaText.text);
-		Assert.False(PrintShopMenu.instance.Popup.gameObject.activeSelf);
+		PopupElement popup = PrintShopMenu.instance.Popup;
+		Assert.False(popup.gameObject.activeSelf);
+		popup.gameObject.SetActiveRecursively(true);
+		popup.Hide();
+		p.Do("frames 2");
+		popup.Show(); // during the fade-out
+		p.Do("wait 0.5");
+		popup.Hide();
+		p.Do("wait 0.5");
+		Assert.False(popup.gameObject.activeSelf);
 
+		CultureInfo device = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator = ","; // a locale that writes 1,5
 		p.Do("press PrintUploadTexture; wait 1.5; press PrintUploadWeb; wait 1.5");
-		Assert.Matches("^http://www.sculpteo.com/en/embed/redirect/[0-9a-f]{32}\\?affiliate=pottery&click=cart&scale=1.5$", Application.OpenedURLs[0]);
+		CultureInfo.CurrentCulture = device;
+		Assert.Matches("^http://www.sculpteo.com/en/embed/redirect/[0-9a-f]{32}\\?affiliate=pottery&click=cart&scale=1\\.5$", Application.OpenedURLs[0]);
 		Assert.Matches("^http://www.sculpteo.com/gallery/design/ext/[0-9a-f]{32}$", Application.OpenedURLs[1]);
 
 		Quaternion before = Camera.main.transform.parent.rotation;
@@ -83,6 +96,12 @@ public class PrintShopTests
 			p.Do("wait 0.5");
 			Assert.Equal(price, PrintShopMenu.instance.CenaText.text);
 			Assert.False(Shop().price_loader);
+
+			// each upload fails offline right after a good one
+			p.Do("offline on; press PrintUploadWeb; wait 2; offline off; press PrintUploadModel; wait 2; offline on; press PrintUploadTexture; wait 2");
+			p.Do("offline off; press PrintUploadModel; wait 2; offline on; press PrintUploadModel; wait 2");
+			Assert.Equal(2, p.Log.ToString().Split("alert: Uploading: The upload failed.").Length - 1);
+			Assert.Empty(Application.OpenedURLs); // not the design uploaded before
 		}
 		Runner.Server.refuseUploads = true;
 		try

@@ -26,13 +26,17 @@ public class QuestTests
 		p.Do("press AcceptQuest; wait 1.5");
 		Assert.Equal("MainMenu", p.Menu());
 		Assert.Equal(1, Runner.Server.Counter(Key("accepted")));
-		p.Do("press Create; wait 1.5; press Burn; wait 3; press BurnDone; wait 2; press TakePhoto; wait 3; press SellOrdered; wait 2.5");
+		p.Do("press Create; wait 1.5; press Burn; wait 3; press BurnDone; wait 2; press TakePhoto; wait 3");
+		int sends = 0;
+		OrderPreview.instance.onSendOrder += () => sends++;
+		p.Do("press SellOrdered; wait 2.5");
+		Assert.Equal(1, sends);
 		Assert.Equal(300, SaveGame.getKapucha());
 		Assert.Equal(2, SaveGame.QuestActiveCompleted);
 		Assert.Equal(1, Runner.Server.Counter(Key("successful")));
 
 		p.Do("press EmailBox; wait 1.5");
-		Assert.Contains(Text("ReplyRamka/Reply"), new[] { "Great work! You earned 300 coins.", "The customer loves it: 300 coins." });
+		Assert.Contains(Text("ReplyRamka/Reply"), new[] { "Great work! You earned 300 coins.", "The customer loves it: 300 coins.", "A perfect pot! 300 coins for you." });
 		Assert.DoesNotContain("AcceptQuest", p.Buttons());
 	}
 

@@ -80,6 +80,7 @@ public class GalleryCameraControl : MonoBehaviour
                     	
             }
         }
+        else mouse_delta = Vector3.zero;
         // A drag adds to the turning speed, not the angle. 100 px sideways adds 1 degree per frame
         // of yaw; vertical drag is inverted.
         CamRotationDelta.x += -mouse_delta.y * 0.01f;

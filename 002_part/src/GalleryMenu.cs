@@ -414,7 +414,12 @@ public class GalleryMenu : MonoBehaviour
 		Texture2D image = new Texture2D(rt.width,rt.height, TextureFormat.RGB24,false);
 		image.ReadPixels(new Rect(0,0,rt.width, rt.height),0,0);
 		
+		RenderTexture.active = null;
+		PhotoShootCamera.targetTexture = null;
+		RenderTexture.ReleaseTemporary(rt);
+		
 		byte[] bs = image.EncodeToPNG();
+		Destroy(image);
 		
 		string imagePath = SaveGame.GetMasterPath();
 		
@@ -466,8 +471,10 @@ public class GalleryMenu : MonoBehaviour
         photolibrary.ReadPixels (new Rect (0, 0, rt.width, rt.height), 0, 0);
         
         byte[] png = photolibrary.EncodeToPNG();
+        Destroy(photolibrary);
         
         RenderTexture.active = null;
+        PhotoShootCamera.targetTexture = null;
         RenderTexture.ReleaseTemporary(rt);
 
         string imagePath = Application.persistentDataPath;

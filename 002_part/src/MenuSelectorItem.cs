@@ -136,7 +136,7 @@ public class MenuSelectorItem : MonoBehaviour {
             selection_blend = Mathf.Lerp(selection_blend, 1.0f, 0.1f);
             GetComponent<Renderer>().material.SetColor("_Blend", col);
 
-            if (selection_blend >= 1.0f)
+            if (selection_blend >= 0.99f)
                 selected = false;
 
         }

@@ -65,6 +65,8 @@ public class News : MonoBehaviour
 		}
 		else
 		{
+			// -1 until the version download succeeds, so the picture cannot swap in before it.
+			version = -1;
 			StartCoroutine(DownloadPic());
 			StartCoroutine(DownloadVer());
 			StartCoroutine(DownloadLnk());
@@ -177,8 +179,8 @@ public class News : MonoBehaviour
 		if (www.error == null)
 		{
 			version = -1;
-			// If the text does not parse, TryParse leaves version at 0, not -1.
-			int.TryParse(www.text, out version);
+			// Text that does not parse leaves version at -1.
+			if (!int.TryParse(www.text, out version)) version = -1;
 		}
 		else
 		{

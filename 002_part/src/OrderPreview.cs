@@ -509,13 +509,13 @@ public class OrderPreview : MonoBehaviour
 	
 	public void SendOrder()
 	{
-		if (onSendOrder != null) onSendOrder.Invoke();
-		
 		if(QuestsClient.singleton && QuestsClient.singleton.isQuestAccepted())
 		{
 			SendQuestOrder();
 			return;
 		}
+		
+		if (onSendOrder != null) onSendOrder.Invoke();
 		
 		GetComponent<Animation>().Stop();
 		GetComponent<Animation>().Play("ProgressbarMail");

@@ -160,8 +160,7 @@ public class Picker : MonoBehaviour
         WWW www = new WWW("http://www.shapes-portal.example/public/pots/"+WebSave);
         yield return www;
 		
-		TextAsset dzbanek = (TextAsset)Resources.Load("_emails/English/mail 20 MedievalPicnic/dzbanek");
-		PlayerPrefs.SetString("TempDzban", dzbanek.text);
+		PlayerPrefs.SetString("TempDzban", www.text);
 		SaveGame.setCreateState(mode);
 		PlayerPrefs.SetInt("QuitWasOK", 1);
 		Application.LoadLevel("Pottery");

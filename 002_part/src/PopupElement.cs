@@ -65,6 +65,7 @@ public class PopupElement : MonoBehaviour {
         {
             timer = 0;
             showing = true;
+            hiding = false;
         }
     }
     public void Hide()

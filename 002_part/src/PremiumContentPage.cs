@@ -152,15 +152,22 @@ public class PremiumContentPage : MonoBehaviour
         }
         else
         {
-            // If little game time passes during the app link call, the web page is opened as a
-            // fallback.
-            float before = Time.timeSinceLevelLoad;
+            // The web page opens as a fallback one second later, unless the app link has paused
+            // the game by then.
             Application.OpenURL("fb://profile/FACEBOOK_PAGE_ID");
-            if (Time.timeSinceLevelLoad - before <= 1.0f)
-            {
-                Application.OpenURL("http://www.fanpage.example/studio");
-            }
+            Invoke("_OpenFacebookFanPageWeb", 1.0f);
         }
+    }
+
+    void _OpenFacebookFanPageWeb()
+    {
+        Application.OpenURL("http://www.fanpage.example/studio");
+    }
+
+    void OnApplicationPause(bool pause)
+    {
+        if (pause)
+            CancelInvoke("_OpenFacebookFanPageWeb");
     }
 
     void onPurchaseSuccessful(string productName)

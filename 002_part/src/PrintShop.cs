@@ -186,6 +186,7 @@ public class PrintShop : MonoBehaviour {
 		// ReadPixels reads from the active render target. KolorX is made active for the read and
 		// reset to null straight after.
 		RenderTexture.active = KolorX;
+		Destroy(output);
 		output = new Texture2D(KolorX.width, KolorX.height);
 		output.ReadPixels(new Rect(0, 0, KolorX.width, KolorX.height), 0, 0);
 		
@@ -287,6 +288,7 @@ public class PrintShop : MonoBehaviour {
         var encoding = new UTF8Encoding();
 		
 		RenderTexture.active = KolorX;
+		Destroy(output);
 		output = new Texture2D(KolorX.width, KolorX.height);
 		output.ReadPixels(new Rect(0, 0, KolorX.width, KolorX.height), 0, 0);
 		
@@ -383,6 +385,7 @@ public class PrintShop : MonoBehaviour {
 		byte[] material = encoding.GetBytes( mtl.text );
 
 		RenderTexture.active = KolorX;
+		Destroy(output);
 		output = new Texture2D(KolorX.width, KolorX.height);
 		output.ReadPixels(new Rect(0, 0, KolorX.width, KolorX.height), 0, 0);
 		
@@ -442,6 +445,7 @@ public class PrintShop : MonoBehaviour {
 		
 		if( !string.IsNullOrEmpty( w.text )) { Debug.Log( "Text = " + w.text ); }
 		
+		uploaded_pot_json = null;
 		if( string.IsNullOrEmpty( w.error ) && !string.IsNullOrEmpty( w.text ))
 		{
 			uploaded_pot_json = (Hashtable) MiniJSON.jsonDecode(w.text);
@@ -497,6 +501,7 @@ public class PrintShop : MonoBehaviour {
 		
 		yield return new WaitForEndOfFrame();
 		
+		uploaded_pot_json = null;
 		if( string.IsNullOrEmpty( w.error ) && !string.IsNullOrEmpty( w.text ))
 		{
 			uploaded_pot_json = (Hashtable) MiniJSON.jsonDecode(w.text);
@@ -566,6 +571,7 @@ public class PrintShop : MonoBehaviour {
 		
 		yield return new WaitForEndOfFrame();
 		
+		uploaded_pot_json = null;
 		if( string.IsNullOrEmpty( w.error ) && !string.IsNullOrEmpty( w.text ))
 		{
 			uploaded_pot_json = (Hashtable) MiniJSON.jsonDecode(w.text);
@@ -609,7 +615,7 @@ public class PrintShop : MonoBehaviour {
 	{
 		// Needs uploaded_pot_json with a uuid. The scale is written with one decimal, for example
 		// 0.5 becomes "0.5".
-		Application.OpenURL ("http://www.sculpteo.com/en/embed/redirect/" +  uploaded_pot_json["uuid"] + "?affiliate=pottery&click=cart&scale="+print_scale.ToString("0.0"));
+		Application.OpenURL ("http://www.sculpteo.com/en/embed/redirect/" +  uploaded_pot_json["uuid"] + "?affiliate=pottery&click=cart&scale="+print_scale.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture));
 	}
 	
 	public void GetPrice( float size )

@@ -82,7 +82,7 @@ public class QuestsPage : MonoBehaviour
         if (SaveGame.QuestActiveCompleted == 1)
         {
             ReplyRamka.SetActive(true);
-            string reply = ReplyNegative[SaveGame.QuestReplyLos % (ReplyNegative.Length - 1)];
+            string reply = ReplyNegative[SaveGame.QuestReplyLos % ReplyNegative.Length];
             Reply.textID = reply;
 
             Reply.UpdateLanguage();
@@ -94,7 +94,7 @@ public class QuestsPage : MonoBehaviour
         if (SaveGame.QuestActiveCompleted == 2)
         {
             ReplyRamka.SetActive(true);
-            string reply = ReplyPositive[SaveGame.QuestReplyLos % (ReplyPositive.Length - 1)];
+            string reply = ReplyPositive[SaveGame.QuestReplyLos % ReplyPositive.Length];
             Reply.textID = reply;
 
             Reply.UpdateLanguage();
