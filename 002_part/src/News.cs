@@ -178,7 +178,6 @@ public class News : MonoBehaviour
 		yield return www;
 		if (www.error == null)
 		{
-			version = -1;
 			// Text that does not parse leaves version at -1.
 			if (!int.TryParse(www.text, out version)) version = -1;
 		}
