@@ -47,9 +47,9 @@ namespace Example
 		{
 			foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
 				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
-					if (Directory.Exists(Path.Combine(d.FullName, "002_part", "Resources")))
-						return Path.Combine(d.FullName, "002_part", "Resources");
-			return Path.Combine("002_part", "Resources");
+					if (Directory.Exists(Path.Combine(d.FullName, "Assets", "Resources")))
+						return Path.Combine(d.FullName, "Assets", "Resources");
+			return Path.Combine("Assets", "Resources");
 		}
 	}
 }

@@ -164,7 +164,7 @@ namespace UnityEngine
 	/// <summary>Files of the Resources folder (PNG as Texture2D, text as TextAsset) and the prefabs a scene registered.</summary>
 	public static class Resources
 	{
-		public static string folder = "002_part/Resources";
+		public static string folder = "Assets/Resources";
 		public static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>();
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
