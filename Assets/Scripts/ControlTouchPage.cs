@@ -35,8 +35,8 @@ public class ControlTouchPage : MonoBehaviour
         if (updater <= 0)
         {
             updater = 2;
-            MenuSelectorItem mdasas = Inventory.instance.getItemToBuy();
-            if (mdasas == null)
+            MenuSelectorItem item = Inventory.instance.getItemToBuy();
+            if (item == null)
             {
                 BuyButton.SetActiveRecursively(false);
             }
@@ -44,7 +44,7 @@ public class ControlTouchPage : MonoBehaviour
             {
                 // The buy button shows only when the selected item's price is no more than the
                 // current money.
-                if (mdasas.getZnaczek().Cena <= SaveGame.getKapucha())
+                if (item.getZnaczek().Cena <= SaveGame.getKapucha())
                 {
                     BuyButton.SetActiveRecursively(true);
                 }

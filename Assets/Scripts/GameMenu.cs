@@ -625,13 +625,13 @@ public class GameMenu : MonoBehaviour
 		
 		if(button_id == Buttons.OrnametSelector){
 	        SwithTo(ItemsSelector, Themes.NIC, false);
-            BrushSelectorPage x = (BrushSelectorPage)ItemsSelector.GetComponent(typeof(BrushSelectorPage));
+            BrushSelectorPage page = (BrushSelectorPage)ItemsSelector.GetComponent(typeof(BrushSelectorPage));
             
-            Inventory.instance.SetSelectors(x.CategorySelector, x.BrushSelector);
+            Inventory.instance.SetSelectors(page.CategorySelector, page.BrushSelector);
             Inventory.instance.FillOrnamentsSelector();
             
             Picker.instance.malowanie_mode = MalowanieMode.Uszy;
-            x.BrushSelector.ManualItemSelect(Picker.instance.getSave().ornament_id);
+            page.BrushSelector.ManualItemSelect(Picker.instance.getSave().ornament_id);
 		}
 	}
 	

@@ -113,60 +113,60 @@ public class MenuSelector : MonoBehaviour {
 					// pointer on layer mask 2048.
 					if(Physics.Raycast(cam.ScreenPointToRay (Input.mousePosition),out hit,Mathf.Infinity, 2048))
 					{					
-						MenuSelectorItem mehs = (MenuSelectorItem)hit.transform.gameObject.GetComponent (typeof(MenuSelectorItem));
+						MenuSelectorItem menu_item = (MenuSelectorItem)hit.transform.gameObject.GetComponent (typeof(MenuSelectorItem));
 							
-						if(mehs.ButtonMode == SelectorButtonMode.SelectPen)
+						if(menu_item.ButtonMode == SelectorButtonMode.SelectPen)
 						{							
 							if(prev_selection)
 							{
 								prev_selection.Unselect();
 							}
 	
-							mehs.Select();
-							prev_selection = mehs;
-							Picker.instance.onSelectorButton(mehs.getZnaczek());
+							menu_item.Select();
+							prev_selection = menu_item;
+							Picker.instance.onSelectorButton(menu_item.getZnaczek());
 						}
 						
-						if(mehs.ButtonMode == SelectorButtonMode.SelectShopCategory)
+						if(menu_item.ButtonMode == SelectorButtonMode.SelectShopCategory)
 						{
 							// Clicking the category that is already selected does nothing.
-							if(prev_selection != mehs)
+							if(prev_selection != menu_item)
 							{
 								if(prev_selection)
 								{
 									prev_selection.Unselect();
 								}
-								mehs.Select();
-								prev_selection = mehs;
-								Inventory.instance.SelectCategory(mehs);
+								menu_item.Select();
+								prev_selection = menu_item;
+								Inventory.instance.SelectCategory(menu_item);
 							}
 						}
 						
-						if(mehs.ButtonMode == SelectorButtonMode.SelectShopItem)
+						if(menu_item.ButtonMode == SelectorButtonMode.SelectShopItem)
 						{
 							// An item priced above current money cannot be selected, and the
 							// current selection stays.
-							if(mehs.getZnaczek().Cena <= SaveGame.getKapucha())
+							if(menu_item.getZnaczek().Cena <= SaveGame.getKapucha())
 							{							
 								if(prev_selection)
 								{
 									prev_selection.Unselect();
 								}							
-								mehs.Select();								
-								prev_selection = mehs;								
-								Inventory.instance.SetItemToBuy(mehs);
+								menu_item.Select();								
+								prev_selection = menu_item;								
+								Inventory.instance.SetItemToBuy(menu_item);
 							}
 						}
 						
-						if(mehs.ButtonMode == SelectorButtonMode.CollectionItem)
+						if(menu_item.ButtonMode == SelectorButtonMode.CollectionItem)
 						{
-							if(mehs != getSelection())
+							if(menu_item != getSelection())
 							{																
-								SelectCollectionItem(mehs);
+								SelectCollectionItem(menu_item);
 								PotterWheel.instance.PodmienDzbanekKolekcja();
 								
-								SaveGame.instance.SheduleLoadCollectionDzban(mehs.saveID);
-								SaveGame.setLastEditedSaveID(mehs.saveID);// kolekcja
+								SaveGame.instance.SheduleLoadCollectionDzban(menu_item.saveID);
+								SaveGame.setLastEditedSaveID(menu_item.saveID);// kolekcja
 								// Input is off for 1 s while the pot loads; Reactivate turns it
 								// back on.
 								activated = false;
@@ -174,27 +174,27 @@ public class MenuSelector : MonoBehaviour {
 							}
 						}					
 						
-						if(mehs.ButtonMode == SelectorButtonMode.SelectMaterialCategory)
+						if(menu_item.ButtonMode == SelectorButtonMode.SelectMaterialCategory)
 						{
 							// This runs on every material-category click, including a click on the
 							// current one.
 							Resources.UnloadUnusedAssets();
 	
-							if(mehs != getSelection())
+							if(menu_item != getSelection())
 							{
 								if(prev_selection)
 								{
 									prev_selection.Unselect();
 								}
 		
-								mehs.Select();
-								prev_selection = mehs;
+								menu_item.Select();
+								prev_selection = menu_item;
 	
 								// A Dummy category gets selected but leaves the saved brush
 								// category and its contents unchanged.
-								if(mehs.Category != ShopCategory.Dummy)
+								if(menu_item.Category != ShopCategory.Dummy)
 								{
-									SaveGame.SelectedBrushCategory = (int)mehs.Category;
+									SaveGame.SelectedBrushCategory = (int)menu_item.Category;
 									Inventory.instance.FillWzorkiSelector();
 								}
 							}
@@ -425,24 +425,24 @@ public class MenuSelector : MonoBehaviour {
 	
 	public void manualSelectCollectionItem(int id)
 	{
-		MenuSelectorItem mehs_first = null;
+		MenuSelectorItem first_item = null;
 		
 		for(int i= 0;i!=itemsy_selectora.Count;i++)
 		{
 			GameObject temp = itemsy_selectora[i];
-			MenuSelectorItem mehs = (MenuSelectorItem)temp.GetComponent (typeof(MenuSelectorItem));
+			MenuSelectorItem menu_item = (MenuSelectorItem)temp.GetComponent (typeof(MenuSelectorItem));
 			
-			if(i==0) mehs_first = mehs;
+			if(i==0) first_item = menu_item;
 			
-			if(mehs.saveID == id)
+			if(menu_item.saveID == id)
 			{
-				SelectCollectionItem(mehs);
+				SelectCollectionItem(menu_item);
 				return;
 			}
 		}
 
 		// If no item has this saveID, the first item is selected instead.
-		SelectCollectionItem(mehs_first);
+		SelectCollectionItem(first_item);
 	}
 	
 	public void SelectCollectionItem(MenuSelectorItem menu_item)
@@ -466,13 +466,13 @@ public class MenuSelector : MonoBehaviour {
 		for(int i= 0;i!=itemsy_selectora.Count;i++)
 		{
 			GameObject temp = itemsy_selectora[i];
-			MenuSelectorItem mehs = (MenuSelectorItem)temp.GetComponent (typeof(MenuSelectorItem));
+			MenuSelectorItem menu_item = (MenuSelectorItem)temp.GetComponent (typeof(MenuSelectorItem));
 			
 			// Every matching item is selected, and the last match becomes prev_selection.
-			if(mehs.material.id == material_id)
+			if(menu_item.material.id == material_id)
 			{
-				mehs.Select();
-				prev_selection = mehs;
+				menu_item.Select();
+				prev_selection = menu_item;
 			}
 		}
 	}

@@ -726,9 +726,9 @@ public class OrderPreview : MonoBehaviour
 		}else
 		{
 			// When inactive, the frame slides off to the left, to viewport x = -0.5.
-			Vector3 target2 = transform.InverseTransformPoint(GUICamera.ViewportToWorldPoint(new Vector3(-0.5F,0.5F,0)));
-			target2.z = 0;
-			PhotoFrame.transform.localPosition = Vector3.Lerp(PhotoFrame.transform.localPosition,target2,0.07F);
+			Vector3 hide_target = transform.InverseTransformPoint(GUICamera.ViewportToWorldPoint(new Vector3(-0.5F,0.5F,0)));
+			hide_target.z = 0;
+			PhotoFrame.transform.localPosition = Vector3.Lerp(PhotoFrame.transform.localPosition,hide_target,0.07F);
 		}
 		
 	}

@@ -74,8 +74,8 @@ public class Picker : MonoBehaviour
 
         RR = new Vector3[10];
 
-        meshas = new Mesh();
-        meshas.MarkDynamic();
+        baked_mesh = new Mesh();
+        baked_mesh.MarkDynamic();
     }
 	
 	// Use this for initialization
@@ -544,7 +544,7 @@ public class Picker : MonoBehaviour
             if (Input2.GetMouseButtonUp(0))
             {
                 // The deformed mesh is baked once per stroke, on release.
-                MeshFilterDzbanka.BakeMesh(meshas);
+                MeshFilterDzbanka.BakeMesh(baked_mesh);
                 height_grabbed = false;
                 tool_state = ToolState.None;
             }
@@ -601,7 +601,7 @@ public class Picker : MonoBehaviour
    		OrderPreview.instance.UpdatePodobienswo();
     }
 	
-    Mesh meshas;
+    Mesh baked_mesh;
 	
     bool history_button_down;
     float pad_hold_timer;

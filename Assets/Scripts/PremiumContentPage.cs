@@ -108,10 +108,10 @@ public class PremiumContentPage : MonoBehaviour
                     continue;
                 }
 
-			    GameObject clone = (GameObject)Resources.Load("_banners/" + IAPStore.singleton.IAPItems[i].ButtonPrefabName);
-			    GameObject clone3 = (GameObject) Object.Instantiate(clone);
+			    GameObject prefab = (GameObject)Resources.Load("_banners/" + IAPStore.singleton.IAPItems[i].ButtonPrefabName);
+			    GameObject clone = (GameObject) Object.Instantiate(prefab);
 
-                Slider.AppendItem(clone3.transform);
+                Slider.AppendItem(clone.transform);
                 items_names.Add(IAPStore.singleton.IAPItems[i].ProductID);
 
                 items_ids.Add(i);
