@@ -158,7 +158,7 @@ public class MenuSelectorItem : MonoBehaviour {
       {
           // my_selector must be set before the first Update. The tile eases 5% per frame toward
           // selector_id * itemWidth, for example id 3 at width 2 goes toward x = 6.
-          float x = ((float)selector_id * (my_selector.itemWidth));
+          float x = selector_id * my_selector.itemWidth;
           if (Mathf.Abs(transform.localPosition.x - x) > 0.01f)
           {
               Vector3 t = transform.localPosition;
@@ -250,7 +250,7 @@ public class MenuSelectorItem : MonoBehaviour {
 		selector_id = id;
         if (update_position)
         {
-            float x = ((float)selector_id * (my_selector.itemWidth));
+            float x = selector_id * my_selector.itemWidth;
             Vector3 t = transform.localPosition;
             t.x = x;
 

@@ -71,7 +71,7 @@ public class NewSlider : MonoBehaviour {
             offsetY/=Delta;
             // With Delta 0.5 and target y -1.2, offsetY is -2.4 and rounds to item 2. That is
             // clamped to [0, Count-1] and the target snaps to -1.0.
-            selected_item_id=(int)Mathf.Clamp(Mathf.RoundToInt(-offsetY),0,slider_items.Count-1);
+            selected_item_id=Mathf.Clamp(Mathf.RoundToInt(-offsetY),0,slider_items.Count-1);
             slider_target.y = -selected_item_id*Delta;
         }
 
@@ -141,7 +141,7 @@ public class NewSlider : MonoBehaviour {
             slider_items.RemoveAt(i);
             #endregion
             // After removal the selection is clamped back into range and the list snaps to it.
-            selected_item_id = (int)Mathf.Clamp(selected_item_id,0,slider_items.Count-1);
+            selected_item_id = Mathf.Clamp(selected_item_id,0,slider_items.Count-1);
             slider_target.y = -selected_item_id * Delta;
         }
 

@@ -97,8 +97,6 @@ public class OrderPreview : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		Bounds bbb = new Bounds(Vector3.zero,Vector3.zero);
-		bbb.SetMinMax(GUICamera.ScreenToWorldPoint(new Vector3(0,0,0)),GUICamera.ScreenToWorldPoint(new Vector3(ScreenManager.Width,ScreenManager.Height,0)));
 		movePhotoFrame();
 		 
 		if (ordered != null && activated == true)
@@ -291,7 +289,7 @@ public class OrderPreview : MonoBehaviour
 				colors_ratio += (1.0F/32.0F);	
 			}
 
-			colors_distance+=Vector4.Distance ((Vector4)player_colors[x],(Vector4)(ordered.save_farby[x]));
+			colors_distance+=Vector4.Distance (player_colors[x],ordered.save_farby[x]);
 		}
 
 		colors_distance = 1-(colors_distance/32.0F);
@@ -373,7 +371,7 @@ public class OrderPreview : MonoBehaviour
 			if(QuestsClient.singleton.isQuestAccepted())
 				activated = true;
 			if(SaveGame.QuestActiveCompleted == 2)
-				activated = false;;
+				activated = false;
 		}
 
 		// Only an order whose MaxMail equals ReadedMail can be active.

@@ -616,9 +616,6 @@ public class Picker : MonoBehaviour
 		float tmp_dist = 0;
 		float tmp_max = 0;
 		Vector3 hitpoint = Vector3.zero;
-		int paskow = 0;
-
-		paskow = 16;
 
 		if (wybrany_material == null)
 			return;
@@ -1220,12 +1217,10 @@ public class Picker : MonoBehaviour
 		{
 			MeshZFreezowany.material.SetTexture("_MainTex", BakeCamera.instance.getBakedTexture());
 			
-			int currentBumpIndex = 0;
-			currentBumpIndex = Mathf.Clamp(tmp_bump, 0, wybrana_glina.TeksturaBump.Length-1);
+			int currentBumpIndex = Mathf.Clamp(tmp_bump, 0, wybrana_glina.TeksturaBump.Length-1);
 			MeshZFreezowany.material.SetTexture("_BumpMap", Resources.Load("_brushes/"+wybrana_glina.TeksturaBump[currentBumpIndex], typeof(Texture2D)) as Texture2D);
 			
-			int currentBurnedIndex = 0;
-			currentBurnedIndex = Mathf.Clamp(tmp_bump, 0, wybrana_glina.TeksturaBurnedName.Length-1);
+			int currentBurnedIndex = Mathf.Clamp(tmp_bump, 0, wybrana_glina.TeksturaBurnedName.Length-1);
 			GlinaMaterial.GetComponent<Renderer>().material.SetTexture("_MainTex", Resources.Load("_brushes/" + wybrana_glina.TeksturaBurnedName[currentBurnedIndex], typeof(Texture2D)) as Texture2D);
 
 			UpdateTextures();
