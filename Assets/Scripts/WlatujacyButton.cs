@@ -8,7 +8,7 @@ public class WlatujacyButton : MonoBehaviour
 {
     private Camera GUICamera;
     private int buttonClicked = -1;
-    private Vector3 orginal_photo_pos;
+    private Vector3 orginal_pos;
 
     private float slide_x;
     private float slide_target;
@@ -30,7 +30,7 @@ public class WlatujacyButton : MonoBehaviour
 
     private void RefreshAspectRatio()
     {
-        orginal_photo_pos = transform.localPosition;
+        orginal_pos = transform.localPosition;
     }
 
     void Awake()
@@ -52,7 +52,7 @@ public class WlatujacyButton : MonoBehaviour
 	
 	public void resetSliderPos()
 	{
-        transform.localPosition = orginal_photo_pos;
+        transform.localPosition = orginal_pos;
         
         slide_x = 0.0f;
         slide_target = 0.0f;
@@ -75,7 +75,7 @@ public class WlatujacyButton : MonoBehaviour
         if (Mathf.Abs(slide_x - slide_target) > 0.01f)
         {
             Vector3 start_pos = Vector3.zero;
-            // The button moves from x = 0 (not orginal_photo_pos) to -DlugoscWylotu when slide_x
+            // The button moves from x = 0 (not orginal_pos) to -DlugoscWylotu when slide_x
             // is 1.
             start_pos.x -= slide_x * DlugoscWylotu;
 
